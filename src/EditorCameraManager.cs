@@ -1,0 +1,61 @@
+using UnityEngine;
+using UnityEngine.UI;
+using SimpleFileBrowser;
+
+public class EditorCameraManager : MonoBehaviour
+{
+    public Editor1 editor;
+    public ThemeManager tm;
+    public Button Up;
+    public float speed = 5f;
+    int t;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        // Restores the depth saved by SavePos, so the editor reopens where it was left.
+        Vector3 rPos = transform.position;
+        rPos.z = GlobalValues.MainValues.lastEditorPos;
+        transform.position = rPos;
+        tm.ChangeTheme(0, false);
+
+    }
+    public void SavePos()
+    {
+        GlobalValues.MainValues.lastEditorPos = transform.position.z;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        Vector3 v3 = transform.position;
+        // Depth moves with the vertical axis, scaled by speed times 10, and is clamped to the
+        // range 0 to 8181.
+        v3.z = Mathf.Clamp(v3.z + Input.GetAxis("Vertical") * Time.deltaTime * speed * 10f, 0, 8181);
+        int g;
+        int n;
+        // If no theme marker lies behind the camera, ThemeID 1 is used. Because m starts at -2,
+        // markers at tile -1 or later can match.
+        g = 1; n = 0;
+        int m = -2;
+        while (n < editor.themes.Length)
+        {
+            // Picks the marker with the largest Tile below the camera depth plus 0.5, so a marker
+            // at tile 10 takes effect from depth 9.5.
+            if (editor.themes[n].Tile < v3.z + 0.5f && editor.themes[n].Tile > m)
+            {
+                m = editor.themes[n].Tile;
+                g = editor.themes[n].ThemeID;
+            }
+            n++;
+        }
+        transform.position = v3;
+        // The theme is switched only when the chosen ID changes. t starts at 0, matching the theme
+        // set in Start.
+        if (t != g)
+        {
+            tm.ChangeTheme(g, false);
+            t = g;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+/// <summary>
+/// Both Unity callbacks are empty, so this component currently does nothing.
+/// </summary>
+public class EditorCustomObjectManager : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+    }
+}
