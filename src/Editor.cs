@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System;
-using static GlobalValues;
+using GlobalValues;
 
 public class Editor1 : MonoBehaviour
 {
@@ -129,7 +129,7 @@ public class Editor1 : MonoBehaviour
         {
             for (int j = 0; j < 5; j++)
             {
-                if (levelData[j, i].ID != 0)
+                if (levelData[j, i].ID != 0 && i + 1 > maxLevel)
                 {
                     maxLevel = i + 1;
                 }

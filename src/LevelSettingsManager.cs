@@ -37,7 +37,7 @@ public class LevelSettingsManager : MonoBehaviour
         // The speed is stored as text, so it is parsed back for the slider. Text that is not a
         // number throws here.
         speedSlider.value = float.Parse(editor.levelSettings[4]);
-        portalCheckmark.SetActive(editor.levelSettings[3] == "true");///Sets "Enter Portal mode" checkmark
+        portalCheckmark.SetActive(editor.levelSettings[8] == "true");///Sets "Enter Portal mode" checkmark
     }
     public void ShowWindow(bool enable)
     {

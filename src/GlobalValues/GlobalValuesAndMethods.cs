@@ -97,6 +97,15 @@ namespace GlobalValues
             }
             return path;
         }
+
+        /// <summary>
+        /// How far a moving piece of the given row has come: 0 until the level progress is within
+        /// moveReactionDistance of the row, 1 once it is within moveFinishOffset.
+        /// </summary>
+        public static float MoveProgress(float row)
+        {
+            return Mathf.InverseLerp(row - MainValues.moveReactionDistance, row - MainValues.moveFinishOffset, MainValues.levelProgress.position.z);
+        }
     }
 
     public delegate void Shake(float intensity, float time);
