@@ -43,7 +43,10 @@ static class Scene
 
     public static T Get<T>() where T : Component => Engine.Find<T>();
 
-    public static GameObject[] Named(string name) => Engine.Objects.Where(o => o.name == name || o.name == name + "(Clone)").ToArray();
+    /// <summary>The scene's objects of that name, prefabs left out.</summary>
+    public static GameObject[] Named(string name) => Engine.Objects.Where(o => (o.name == name || o.name == name + "(Clone)") && !IsPrefab(o.transform)).ToArray();
+
+    static bool IsPrefab(Transform t) => t.parent == null ? t.name == "Assets" : IsPrefab(t.parent);
 
     /// <summary>Saves a level from the editor scene, its cells set by fill, and returns the file.</summary>
     public static string Level(Action<Editor1> fill)
