@@ -320,7 +320,8 @@ public static class Scenes
         editor.themeIndicator = Prefab("ThemeMarker").transform;
         editor.filterIndicator = Prefab("FilterMarker").transform;
         editor.startPosIndicator = Prefab("StartMarker");
-        editor.checkMark = Make("PortalCheckmark", ui);
+        // The settings window's portal toggle: the editor's UsePortal and the window's SetSettings show the same checkmark.
+        editor.checkMark = settings.portalCheckmark;
     }
 
     /// <summary>One capsule with an entry for each ID; 64 to 67 and 29 carry the arguments their SetUp parses.</summary>
