@@ -61,6 +61,7 @@ public class LevelFileTests
         Assert.Null(generator.levelVisuals[1, 9].Tile);
         Assert.NotNull(generator.levelVisuals[1, 39].Tile);
         Assert.Null(generator.levelVisuals[1, 40].Tile);
+        Assert.Equal(new Vector3(0, 0, 60), Scene.Named("End").Single().transform.position);
     }
 
     [Fact]
