@@ -119,7 +119,6 @@ public class LevelDecompiler : MonoBehaviour
             return;
         }
 
-        CultureInfo ci = MainValues.GetCI();
         string[] lines = Encoding.UTF8.GetString(bytes, n, bytes.Length - n).Split('\n');
         int l = 0;
 
@@ -152,7 +151,7 @@ public class LevelDecompiler : MonoBehaviour
         for (int i = 0; i < themes.Length; i++)
         {
             string[] p = lines[l++].Split('\t');
-            float[] c = p[4].Split(',').Select(v => float.Parse(v, ci)).ToArray();
+            float[] c = Values(p[4]);
             themes[i] = new ThemeCapsule
             {
                 Tile = int.Parse(p[0]),
@@ -219,17 +218,21 @@ public class LevelDecompiler : MonoBehaviour
         editor.SetData(data, levelHeader);
     }
 
+    private static float[] Values(string list)
+    {
+        return list.Split(',').Select(v => float.Parse(v, MainValues.GetCI())).ToArray();
+    }
+
     /// <summary>
     /// Rebuilds one effect from its Get* string, split at '/': "end,effect", the start values and
     /// the end values.
     /// </summary>
     private static void SetEffect(FilterCapsule capsule, string[] effect)
     {
-        CultureInfo ci = MainValues.GetCI();
         string[] head = effect[0].Split(',');
-        float end = float.Parse(head[0], ci);
-        float[] s = effect[1].Split(',').Select(v => float.Parse(v, ci)).ToArray();
-        float[] e = effect[2].Split(',').Select(v => float.Parse(v, ci)).ToArray();
+        float end = float.Parse(head[0], MainValues.GetCI());
+        float[] s = Values(effect[1]);
+        float[] e = Values(effect[2]);
         switch (head[1])
         {
             case "0":

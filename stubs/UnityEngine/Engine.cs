@@ -66,12 +66,6 @@ namespace UnityEngine
 
         public static void SetAxis(string name, float value) => Input.axes[name] = value;
 
-        public static void SetScreen(int width, int height)
-        {
-            Screen.width = width;
-            Screen.height = height;
-        }
-
         /// <summary>Runs frames of 1/60 s for the given game time.</summary>
         public static void Run(float seconds)
         {
