@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -45,10 +47,12 @@ public static class Program
 
     static string Path(string file) => System.IO.Path.GetFullPath(file);
 
-    /// <summary>Runs one input line and returns what it prints.</summary>
+    /// <summary>Runs one input line and returns what it prints. A word in double quotes keeps its spaces; "" is an empty text.</summary>
     public static string Execute(string line)
     {
-        string[] word = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+        Match[] words = Regex.Matches(line, "\"([^\"]*)\"|\\S+").ToArray();
+        string[] word = words.Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Value).ToArray();
+        bool[] quoted = words.Select(m => m.Groups[1].Success).ToArray();
         if (word.Length == 0 || word[0].StartsWith("#")) return "";
         try
         {
@@ -61,7 +65,7 @@ public static class Program
                     Engine.SetAxis(word[1], Number(word[2]));
                     return "";
                 case "call":
-                    return Call(word[1], word.Skip(2).ToArray());
+                    return Call(word[1], word.Skip(2).ToArray(), quoted.Skip(2).ToArray());
                 case "ball":
                     GlobalValues.MainValues.ball.position = new Vector3(int.Parse(word[1]) - 2, 0, Number(word[2]));
                     Engine.Step(1f / 60f);
@@ -70,7 +74,7 @@ public static class Program
                     Engine.Run(Number(word[1]));
                     return "";
                 case "show":
-                    return Show(word.Length > 1 ? word[1] : null);
+                    return Show(word.Length > 1 ? string.Join(" ", word.Skip(1)) : null);
             }
             return "unknown command: " + word[0] + "\n";
         }
@@ -93,19 +97,22 @@ public static class Program
     }
 
     /// <summary>
-    /// What a button, field or slider does: calls the public method TYPE.METHOD on the scene's
-    /// component of that type, or sets that public field. An object argument left out, such as
-    /// an event's data, is null.
+    /// What a button, field or slider does: calls the public method TYPE.METHOD on the first
+    /// component of that type on an active object of the scene (TYPE#N: the Nth, in the order
+    /// that show lists them), or sets that public field. A quoted argument goes to a text
+    /// parameter, an unquoted number to a number parameter where the method has both forms.
+    /// An object argument left out, such as an event's data, is null.
     /// </summary>
-    static string Call(string target, string[] args)
+    static string Call(string target, string[] args, bool[] quoted)
     {
-        int dot = target.LastIndexOf('.');
-        string typeName = target.Substring(0, dot), member = target.Substring(dot + 1);
+        int dot = target.LastIndexOf('.'), hash = target.IndexOf('#');
+        string typeName = target.Substring(0, hash < 0 ? dot : hash), member = target.Substring(dot + 1);
+        int n = hash < 0 ? 1 : int.Parse(target.Substring(hash + 1, dot - hash - 1));
         Type type = new[] { typeof(Editor1).Assembly, typeof(GameObject).Assembly }
             .SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == typeName && typeof(Component).IsAssignableFrom(t))
             ?? throw new MissingMemberException("no component type " + typeName);
-        Component component = (Component)typeof(Engine).GetMethod("Find").MakeGenericMethod(type).Invoke(null, null)
-            ?? throw new MissingMemberException("no " + typeName + " in the scene");
+        Component component = Active().SelectMany(o => o.GetComponents<Component>()).Where(type.IsInstanceOfType).ElementAtOrDefault(n - 1)
+            ?? throw new MissingMemberException("no active " + typeName + " #" + n + " in the scene");
         FieldInfo field = type.GetField(member);
         if (field != null)
         {
@@ -113,9 +120,8 @@ public static class Program
             Engine.Step(1f / 60f);
             return "";
         }
-        // A text field's method (a string) is preferred where a slider's takes the same place.
         MethodInfo method = type.GetMethods().Where(m => m.Name == member && m.GetParameters().Count(p => !p.IsOptional && (p.ParameterType.IsValueType || p.ParameterType == typeof(string))) <= args.Length && m.GetParameters().Length >= args.Length)
-            .OrderBy(m => m.GetParameters().Any(p => p.ParameterType == typeof(string)) ? 0 : 1).FirstOrDefault()
+            .OrderBy(m => m.GetParameters().Take(args.Length).Where((p, i) => (p.ParameterType == typeof(string)) != (quoted[i] || !IsNumber(args[i]))).Count()).FirstOrDefault()
             ?? throw new MissingMemberException("no method " + target + " taking " + args.Length + " arguments");
         ParameterInfo[] parameters = method.GetParameters();
         object[] values = parameters.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.HasDefaultValue ? p.DefaultValue : null).ToArray();
@@ -131,9 +137,16 @@ public static class Program
         return "";
     }
 
+    static bool IsNumber(string s) => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out _);
+
+    /// <summary>The active objects in the order that show lists them: each root, then its active children.</summary>
+    static IEnumerable<GameObject> Active() => Engine.Objects.Where(o => o.activeInHierarchy && o.transform.parent == null).SelectMany(o => Tree(o.transform));
+
+    static IEnumerable<GameObject> Tree(Transform t) => new[] { t.gameObject }.Concat(t.Cast<Transform>().Where(c => c.gameObject.activeSelf).SelectMany(Tree));
+
     static object Convert(string value, Type type) => type.IsEnum ? Enum.Parse(type, value) : System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 
-    /// <summary>Each active object, or each one named NAME with its children: position, texts, values and colours.</summary>
+    /// <summary>Each active object, or each one named NAME with its children: position, rotation and scale, texts, values and colours.</summary>
     static string Show(string name)
     {
         var text = new StringBuilder();
@@ -152,6 +165,8 @@ public static class Program
         GameObject o = t.gameObject;
         if (!all && !o.activeSelf) return;
         text.Append(' ', depth * 2).Append(o.name).Append(' ').Append(t.position);
+        if (t.rotation != Quaternion.identity) text.Append(" rotation ").Append(t.eulerAngles);
+        if (t.localScale != Vector3.one) text.Append(" scale ").Append(t.localScale);
         if (!o.activeSelf) text.Append(" (inactive)");
         if (t is RectTransform rect) text.Append(" anchored ").Append(rect.anchoredPosition);
         foreach (Component c in o.GetComponents<Component>())

@@ -102,7 +102,8 @@ public static class Scenes
         lean.overrides = new PoseOverride[0];
         lean.objs = new[] { "Play", "Editor", "Quit" }.Select((n, i) => Make(n, lean.transform, new Vector3(0, -i * 1.5f, 0)).transform).ToArray();
 
-        Make<LockView>("Ball").view = camera.transform;
+        // Off the camera's axis, so its turn to the camera shows.
+        Make("Ball", null, new Vector3(-3, 0, 0)).AddComponent<LockView>().view = camera.transform;
 
         var hover = Make<UIHoverEvent>("PlayButton");
         hover.hovered = new UIHoverEvent.Hovered();

@@ -71,7 +71,7 @@ public class EditorTests
         Assert.Equal(2, editor.themes[1].ThemeID);
         var buttons = Scene.Named("DesignButton").Select(o => o.GetComponent<DesignSelectorButtonManager>()).ToArray();
         Assert.Equal(new[] { "Plain borders", "Neon borders", "Clear sky", "Stars" }, buttons.Select(b => b.optionName.text));
-        buttons[1].Select();
+        Scene.Type("call DesignSelectorButtonManager#2.Select");
         Assert.Contains(editor.themes[1].levelDesign, d => d.type == 0 && d.style == 1);
 
         Scene.Type("call EditorThemeSettings.Close", "click 2 8");
@@ -155,7 +155,7 @@ public class EditorTests
     public void LevelSettingsWindow()
     {
         var editor = Load();
-        Scene.Type("call LevelSettingsManager.ShowWindow true", "call LevelSettingsManager.SetName Canyon", "call LevelSettingsManager.SetLevelSpeed 20", "call LevelSettingsManager.SetPassword 1234", "call Editor1.UsePortal");
+        Scene.Type("call LevelSettingsManager.ShowWindow true", "call LevelSettingsManager.SetName Canyon", "call LevelSettingsManager.SetLevelSpeed \"20\"", "call LevelSettingsManager.SetPassword 1234", "call Editor1.UsePortal");
         Assert.Equal("Canyon", editor.levelSettings[1]);
         Assert.Equal("12.500", editor.levelSettings[4]);
         Assert.Equal(12.5f, Scene.Get<LevelSettingsManager>().speedSlider.value);
@@ -163,8 +163,10 @@ public class EditorTests
         Assert.Equal("true", editor.levelSettings[8]);
         Assert.True(editor.checkMark.activeSelf);
 
-        Scene.Type("call LevelSettingsManager.SetLevelSpeed 3.2");
+        Scene.Type("call LevelSettingsManager.SetLevelSpeed \"3.2\"");
         Assert.Equal("6.000", editor.levelSettings[4]);
+        Scene.Type("call LevelSettingsManager.SetLevelSpeed 7.25");
+        Assert.Equal("7.250", editor.levelSettings[4]);
 
         Scene.Type("call LevelSettingsManager.LoadGame");
         Assert.True(MainValues.editor);
