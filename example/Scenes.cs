@@ -257,7 +257,6 @@ public static class Scenes
 
         var themeSettings = Make<EditorThemeSettings>("ThemeSettings", ui);
         themeSettings.editorCore = editor;
-        themeSettings.themeManager = tm;
         themeSettings.themeWindow = Hidden("ThemeWindow", themeSettings.transform);
         themeSettings.deleteButton = Make("Delete", themeSettings.themeWindow.transform);
         themeSettings.themeID = Field("ThemeID", themeSettings.themeWindow.transform);
@@ -274,8 +273,9 @@ public static class Scenes
 
         var filterSettings = Make<EditorFilterSettings>("FilterSettings", ui);
         filterSettings.editorCore = editor;
-        filterSettings.designEditor = filterSettings.gameObject.AddComponent<LevelDesignEditor>();
         filterSettings.effectWindow = Hidden("EffectWindow", filterSettings.transform);
+        filterSettings.designEditor = filterSettings.effectWindow.AddComponent<LevelDesignEditor>();
+        filterSettings.designEditor.filterSettings = filterSettings;
         filterSettings.deleteButton = Make("Delete", filterSettings.effectWindow.transform);
         filterSettings.themeWindow = themeSettings.themeWindow;
         var indicators = Images(filterSettings.effectWindow.transform, "GrayScale", "Chromatic", "Negative", "ScanLines", "Glitch", "HueShift");

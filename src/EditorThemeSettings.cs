@@ -3,13 +3,12 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The theme window for one theme marker, or for the base theme (-1). It sets the capsule's
-/// ThemeID, previewed through the ThemeManager, lists the design styles that ThemeID allows as
-/// DesignSelectorButtonManager buttons, and closes or deletes the marker.
+/// ThemeID, lists the design styles that ThemeID allows as DesignSelectorButtonManager buttons,
+/// and closes or deletes the marker. EditorCameraManager shows the theme of the marker behind it.
 /// </summary>
 public class EditorThemeSettings : MonoBehaviour
 {
     public Editor1 editorCore;
-    public ThemeManager themeManager;
     public GameObject themeWindow;
     public GameObject deleteButton;
     public InputField themeID;
@@ -48,7 +47,6 @@ public class EditorThemeSettings : MonoBehaviour
     {
         byte theme = editorCore.themes[editingCapsule].ThemeID;
         themeID.text = theme.ToString();
-        themeManager.ChangeTheme(theme, false);
 
         foreach (Transform button in designList)
         {

@@ -227,7 +227,7 @@ public class LevelDecompiler : MonoBehaviour
     /// Rebuilds one effect from its Get* string, split at '/': "end,effect", the start values and
     /// the end values.
     /// </summary>
-    private static void SetEffect(FilterCapsule capsule, string[] effect)
+    public static void SetEffect(FilterCapsule capsule, string[] effect)
     {
         string[] head = effect[0].Split(',');
         float end = float.Parse(head[0], MainValues.GetCI());

@@ -100,11 +100,14 @@ public class EditorTests
         Scene.Type("call EditorFilterSettings.Close");
         Assert.Empty(editor.filters);
 
-        Scene.Type("click 2 10");
-        editor.filters[0].SetNegative(20, 0, 1);
+        // Effects typed in the panel, as the level file writes them, turn their indicators green.
+        Scene.Type("click 2 10", "call LevelDesignEditor.SetEffect \"20,0/1,0,0,0.5/0,0,1,1\"", "call LevelDesignEditor.SetEffect \"30,2/0.2/0.8\"");
+        Assert.Equal(new Color(0.4f, 1, 0.4f), Scene.Named("GrayScale").Single().GetComponent<UnityEngine.UI.Image>().color);
         Scene.Type("call EditorFilterSettings.Close", "click 2 10");
         Assert.Single(editor.filters);
         Assert.Equal(new Color(0.4f, 1, 0.4f), Scene.Named("Negative").Single().GetComponent<UnityEngine.UI.Image>().color);
+        Scene.Type("call Editor1.SaveLevel 0");
+        Assert.EndsWith("1\n10\t20,0/1,0,0,0.5/0,0,1,1\t30,2/0.2/0.8\n", System.IO.File.ReadAllText(MainValues.levelPath));
         Scene.Type("call EditorFilterSettings.Delete");
         Assert.Empty(editor.filters);
         Assert.False(editor.cantInteract);
@@ -178,7 +181,10 @@ public class EditorTests
     {
         var editor = Load();
         var ground = Scene.Get<ThemeManager>().materials[0];
-        Scene.Type("call Editor1.Select 1", "click 2 8", "call EditorThemeSettings.SetThemeID 2", "call EditorThemeSettings.Close", "call LevelSettingsManager.SetTheme", "call EditorThemeSettings.SetThemeID 0", "call EditorThemeSettings.Close");
+        // The edited marker's theme is not left on screen where the base theme applies.
+        Scene.Type("call Editor1.Select 1", "click 2 8", "call EditorThemeSettings.SetThemeID 2", "call EditorThemeSettings.Close");
+        Assert.Equal(Scene.Get<ThemeManager>().themes[0].colors[0], ground.color);
+        Scene.Type("call LevelSettingsManager.SetTheme", "call EditorThemeSettings.SetThemeID 1", "call EditorThemeSettings.Close", "call LevelSettingsManager.SetTheme", "call EditorThemeSettings.SetThemeID 0", "call EditorThemeSettings.Close");
         Scene.Type("axis Vertical 1", "wait 0.1");
         Assert.Equal(Scene.Get<ThemeManager>().themes[0].colors[0], ground.color);
 
