@@ -51,7 +51,13 @@ public class FilterManager : MonoBehaviour
             from = Values(args[1]),
             to = Values(args[2])
         };
-        effects.RemoveAll(e => e.type == effect.type);
+        for (int i = effects.Count - 1; i >= 0; i--)
+        {
+            if (effects[i].type == effect.type)
+            {
+                effects.RemoveAt(i);
+            }
+        }
         effects.Add(effect);
         Apply(effect);
     }
@@ -67,11 +73,26 @@ public class FilterManager : MonoBehaviour
         return values;
     }
 
+    /// <summary>
+    /// An effect whose trigger position is ahead of the ball, as after a restart, is dropped and
+    /// its properties set back to 0 until the ball passes its marker again.
+    /// </summary>
     void Update()
     {
-        foreach (Effect effect in effects)
+        for (int i = effects.Count - 1; i >= 0; i--)
         {
-            Apply(effect);
+            if (effects[i].start > GlobalValues.MainValues.ball.position.z)
+            {
+                foreach (string property in properties[effects[i].type])
+                {
+                    effectMaterial.SetFloat(property, 0f);
+                }
+                effects.RemoveAt(i);
+            }
+            else
+            {
+                Apply(effects[i]);
+            }
         }
     }
 

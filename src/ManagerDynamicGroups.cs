@@ -7,8 +7,8 @@ using UnityEngine;
 /// when the ball reaches it, takes activeMaterial and falls with what stands on it. A moverAuto
 /// group moves (autoX, autoY) cells once the ball is within moveReactionDistance of it; a mover
 /// group makes such a move when the player asks, through Trigger. The group's cells in
-/// tileGenerator.levelVisuals move with it, and its turrets and laser blocks follow through their
-/// DynamicMove.
+/// tileGenerator.levelVisuals move with it, its turrets and laser blocks follow through their
+/// DynamicMove and its gates through their DynamicUpdate.
 /// </summary>
 public class ManagerDynamicGroups : MonoBehaviour
 {
@@ -73,6 +73,10 @@ public class ManagerDynamicGroups : MonoBehaviour
         {
             d.Trigger(false, x, z);
         }
+        foreach (DoorGate gate in GetComponentsInChildren<DoorGate>())
+        {
+            gate.DynamicUpdate(false, x, z);
+        }
         StartCoroutine(Slide(new Vector3(x, 0f, z)));
     }
 
@@ -97,6 +101,10 @@ public class ManagerDynamicGroups : MonoBehaviour
         foreach (DynamicMove d in GetComponentsInChildren<DynamicMove>())
         {
             d.Trigger(true, 0, 0);
+        }
+        foreach (DoorGate gate in GetComponentsInChildren<DoorGate>())
+        {
+            gate.DynamicUpdate(true, 0, 0);
         }
 
         float speed = 0f;

@@ -62,7 +62,7 @@ public class ThemeManager : MonoBehaviour
 
     /// <summary>
     /// The change at a theme marker in play: its theme, its design settings and, when useFilter is
-    /// set, its filter colour.
+    /// set, its filter colour; a theme without a filter clears the colour.
     /// </summary>
     public void CompleteChange(ThemeCapsule theme)
     {
@@ -71,6 +71,10 @@ public class ThemeManager : MonoBehaviour
         if (theme.useFilter)
         {
             filterMaterial.color = theme.filterColor;
+        }
+        else
+        {
+            filterMaterial.color = Color.clear;
         }
     }
 }

@@ -85,18 +85,24 @@ public class GameTests
     }
 
     [Fact]
-    public void AutoMoverCarriesItsLaserBlockAndGridCells()
+    public void AutoMoverCarriesItsLaserBlockGateAndGridCells()
     {
         var track = Play(e =>
         {
-            for (int lane = 0; lane < 5; lane++) Scene.Cell(e, lane, 20, lane < 2 ? 15 : 0);
+            for (int lane = 0; lane < 5; lane++)
+            {
+                Scene.Cell(e, lane, 20, lane < 2 ? 15 : 0);
+                Scene.Cell(e, lane, 21, lane < 2 ? 15 : 0);
+            }
             Scene.Cell(e, 0, 20, 15, 110);
             Scene.Cell(e, 1, 20, 15, 66, "0_ta/0_ta/0_ta");
+            Scene.Cell(e, 0, 21, 15, 67, "0_t");
         });
         byte[,,] grid = MainValues.gameEvents.col;
         var block = track.levelVisuals[2, 20].Enemy;
         Scene.Type("wait 0.1");
         Assert.Equal(5, grid[0, 4, 20]);
+        Assert.Equal(5, grid[0, 2, 21]);
 
         Scene.Type("ball 2 10", "wait 0.5");
         Assert.Equal(5, grid[0, 4, 20]);
@@ -106,6 +112,8 @@ public class GameTests
         Assert.Equal(5, grid[0, 5, 20]);
         Assert.Same(block, track.levelVisuals[3, 20].Enemy);
         Assert.Null(track.levelVisuals[2, 20].Enemy);
+        Assert.Equal(0, grid[0, 2, 21]);
+        Assert.Equal(5, grid[0, 5, 21]);
     }
 
     [Fact]
@@ -154,7 +162,7 @@ public class GameTests
                 new ThemeCapsule { Tile = 20, ThemeID = 2, useFilter = true, filterColor = new Color(1, 0, 0), levelDesign = new[] { LevelDesign.New(1, 2) } }
             };
             var filter = new FilterCapsule { Tile = 15 };
-            filter.SetNegative(25, 0, 1);
+            filter.SetNegative(25, 1, 0);
             e.filters = new[] { filter };
         });
         var themes = Scene.Get<ThemeManager>();
@@ -174,10 +182,16 @@ public class GameTests
         Assert.Equal(new Color(1, 0, 0), themes.filterMaterial.color);
         Assert.Equal(2, MainValues.levelStyle[1]);
 
+        // After a restart the base theme clears the filter colour, and the effect waits for its marker.
         Scene.Type("ball 2 0", "call TriggerEvents.Restart", "wait 0.6");
         Assert.Equal(themes.themes[0].colors[0].ToString(), ground.color.ToString());
+        Assert.Equal(Color.clear, themes.filterMaterial.color);
+        Assert.Equal(0f, effect.GetFloat("_Negative"));
         Scene.Type("ball 2 12", "wait 0.6");
         Assert.Equal(themes.themes[1].colors[0].ToString(), ground.color.ToString());
+        Assert.Equal(0f, effect.GetFloat("_Negative"));
+        Scene.Type("ball 2 20");
+        Assert.Equal(0.5f, effect.GetFloat("_Negative"));
     }
 
     [Fact]
