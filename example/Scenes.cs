@@ -121,7 +121,6 @@ public static class Scenes
         var events = Make<GameEvents>("GameEvents");
         events.ball = ball.transform;
         events.levelProgress = ball.transform;
-        events.gameCamera = camera.transform;
         events.curves = Enumerable.Range(0, 5).Select(i => AnimationCurve.Linear(0, 0, 1, 1)).ToArray();
 
         var generator = Make<TileGenerator>("Track");

@@ -30,6 +30,9 @@ public class ButtonPlate : MonoBehaviour
         }
 
         pressed = true;
-        events?.Invoke(group, state);
+        if (events != null)
+        {
+            events(group, state);
+        }
     }
 }

@@ -48,8 +48,8 @@ public class FilterManager : MonoBehaviour
             type = int.Parse(head[1]),
             start = triggerPos,
             end = float.Parse(head[0], GlobalValues.MainValues.GetCI()),
-            from = Values(args[1]),
-            to = Values(args[2])
+            from = LevelDecompiler.Values(args[1]),
+            to = LevelDecompiler.Values(args[2])
         };
         for (int i = effects.Count - 1; i >= 0; i--)
         {
@@ -60,17 +60,6 @@ public class FilterManager : MonoBehaviour
         }
         effects.Add(effect);
         Apply(effect);
-    }
-
-    private static float[] Values(string list)
-    {
-        string[] s = list.Split(',');
-        float[] values = new float[s.Length];
-        for (int i = 0; i < s.Length; i++)
-        {
-            values[i] = float.Parse(s[i], GlobalValues.MainValues.GetCI());
-        }
-        return values;
     }
 
     /// <summary>

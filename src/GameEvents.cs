@@ -9,7 +9,6 @@ public class GameEvents : MonoBehaviour
 {
     public Transform ball;
     public Transform levelProgress;
-    public Transform gameCamera;
     public AnimationCurve[] curves;
 
     public byte[,,] j = new byte[1, 11, 8192];
@@ -21,7 +20,6 @@ public class GameEvents : MonoBehaviour
         GlobalValues.MainValues.gameEvents = this;
         GlobalValues.MainValues.ball = ball;
         GlobalValues.MainValues.levelProgress = levelProgress;
-        GlobalValues.MainValues.camera = gameCamera;
         GlobalValues.MainValues.curves = curves;
     }
 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -61,7 +60,7 @@ public class LevelDecompiler : MonoBehaviour
         {
             Color c = t.filterColor;
             text.Append(t.Tile).Append('\t').Append(t.ThemeID).Append('\t').Append(t.useFilter).Append('\t').Append(t.borderlessMovers).Append('\t');
-            text.Append(string.Join(",", new[] { c.r, c.g, c.b, c.a }.Select(v => v.ToString(ci))));
+            text.Append(c.r.ToString(ci)).Append(',').Append(c.g.ToString(ci)).Append(',').Append(c.b.ToString(ci)).Append(',').Append(c.a.ToString(ci));
             foreach (LevelDesign design in t.levelDesign)
             {
                 text.Append('\t').Append(design.type).Append(',').Append(design.style);
@@ -113,10 +112,13 @@ public class LevelDecompiler : MonoBehaviour
 
         byte[] bytes = File.ReadAllBytes(MainValues.levelPath);
         int n = MainValues.levelIdentifier.Length;
-        if (bytes.Length < n || !bytes.Take(n).SequenceEqual(MainValues.levelIdentifier))
+        for (int i = 0; i < n; i++)
         {
-            Debug.LogError("Not a level file: " + MainValues.levelPath);
-            return;
+            if (i >= bytes.Length || bytes[i] != MainValues.levelIdentifier[i])
+            {
+                Debug.LogError("Not a level file: " + MainValues.levelPath);
+                return;
+            }
         }
 
         string[] lines = Encoding.UTF8.GetString(bytes, n, bytes.Length - n).Split('\n');
@@ -152,6 +154,12 @@ public class LevelDecompiler : MonoBehaviour
         {
             string[] p = lines[l++].Split('\t');
             float[] c = Values(p[4]);
+            LevelDesign[] designs = new LevelDesign[p.Length - 5];
+            for (int k = 0; k < designs.Length; k++)
+            {
+                string[] d = p[k + 5].Split(',');
+                designs[k] = LevelDesign.New(short.Parse(d[0]), byte.Parse(d[1]));
+            }
             themes[i] = new ThemeCapsule
             {
                 Tile = int.Parse(p[0]),
@@ -159,7 +167,7 @@ public class LevelDecompiler : MonoBehaviour
                 useFilter = bool.Parse(p[2]),
                 borderlessMovers = bool.Parse(p[3]),
                 filterColor = new Color(c[0], c[1], c[2], c[3]),
-                levelDesign = p.Skip(5).Select(d => LevelDesign.New(short.Parse(d.Split(',')[0]), byte.Parse(d.Split(',')[1]))).ToArray()
+                levelDesign = designs
             };
         }
 
@@ -218,9 +226,18 @@ public class LevelDecompiler : MonoBehaviour
         editor.SetData(data, levelHeader);
     }
 
-    private static float[] Values(string list)
+    /// <summary>
+    /// A comma-separated list of numbers, as the file writes them.
+    /// </summary>
+    public static float[] Values(string list)
     {
-        return list.Split(',').Select(v => float.Parse(v, MainValues.GetCI())).ToArray();
+        string[] s = list.Split(',');
+        float[] values = new float[s.Length];
+        for (int i = 0; i < s.Length; i++)
+        {
+            values[i] = float.Parse(s[i], MainValues.GetCI());
+        }
+        return values;
     }
 
     /// <summary>

@@ -20,6 +20,8 @@ static class Scene
         MainValues.lastEditorPos = 0;
         MainValues.loose = false;
         MainValues.win = false;
+        MainValues.editor = false;
+        MainValues.levelSpeed = 8f;
         Engine.SetAxis("Vertical", 0);
         Engine.SetMouse(Vector3.zero, false, false);
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "runner-tests", Guid.NewGuid().ToString("N"));

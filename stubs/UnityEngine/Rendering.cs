@@ -46,7 +46,6 @@ namespace UnityEngine
 
         public Material[] materials
         {
-            get { Instance(); return sharedMaterials; }
             set { slots = (Material[])value.Clone(); instanced = true; }
         }
 
@@ -65,7 +64,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
 
@@ -102,9 +100,7 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public int timesPlayed;
-
-        public void Play() => timesPlayed++;
+        public void Play() { }
     }
 
     public class Animator : Behaviour
@@ -112,13 +108,11 @@ namespace UnityEngine
         public float speed = 1f;
         /// <summary>What Play was last given.</summary>
         public string state;
-        public int layer;
         public float normalizedTime;
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             state = stateName;
-            this.layer = layer;
             this.normalizedTime = normalizedTime;
         }
     }
