@@ -69,15 +69,24 @@ public class ManagerDynamicGroups : MonoBehaviour
             tileGenerator.levelVisuals[cells[i][0], cells[i][1]] = storage[i];
         }
 
+        MovePieces(false, x, z);
+        StartCoroutine(Slide(new Vector3(x, 0f, z)));
+    }
+
+    /// <summary>
+    /// The group's turrets and laser blocks follow it through their DynamicMove, its gates through
+    /// their DynamicUpdate.
+    /// </summary>
+    void MovePieces(bool falling, int x, int z)
+    {
         foreach (DynamicMove d in GetComponentsInChildren<DynamicMove>())
         {
-            d.Trigger(false, x, z);
+            d.Trigger(falling, x, z);
         }
         foreach (DoorGate gate in GetComponentsInChildren<DoorGate>())
         {
-            gate.DynamicUpdate(false, x, z);
+            gate.DynamicUpdate(falling, x, z);
         }
-        StartCoroutine(Slide(new Vector3(x, 0f, z)));
     }
 
     IEnumerator Slide(Vector3 offset)
@@ -98,14 +107,7 @@ public class ManagerDynamicGroups : MonoBehaviour
         {
             piece.GetComponent<MeshRenderer>().material = activeMaterial;
         }
-        foreach (DynamicMove d in GetComponentsInChildren<DynamicMove>())
-        {
-            d.Trigger(true, 0, 0);
-        }
-        foreach (DoorGate gate in GetComponentsInChildren<DoorGate>())
-        {
-            gate.DynamicUpdate(true, 0, 0);
-        }
+        MovePieces(true, 0, 0);
 
         float speed = 0f;
         while (transform.position.y > -20f)
