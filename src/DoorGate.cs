@@ -20,11 +20,9 @@ public class DoorGate : MonoBehaviour
 
     public void Trigger(int groupID, bool state)
     {
-        // Stored for every signal, whatever its group.
-        active = state;
-
         if (groupID == group)
         {
+            active = state;
             SetState(state);
         }
     }

@@ -12,8 +12,8 @@ public class JumpPad : MonoBehaviour
     //Called by the player from the outside to trigger the effect
     public void Trigger()
     {
-        // Enabling the component starts the Update animation; progress is not reset here, so it
-        // carries on from its last value.
+        // Enabling the component starts the Update animation from the curve's start.
+        progress = 0;
         enabled = true;
     }
 

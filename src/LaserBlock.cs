@@ -254,7 +254,7 @@ public class LaserBlock : MonoBehaviour
             if (z - yAxis - 1 < 3)
                 yEffector[z - yAxis - 1] = true;
         }
-        for (int yAxis = z + 1, chain = 0; yAxis >= 0 && chain < 4; yAxis++)
+        for (int yAxis = z + 1, chain = 0; yAxis < tileGenerator.levelVisuals.GetLength(1) && chain < 4; yAxis++)
         {
             chain++;
             if (tileGenerator.levelVisuals[x + 1, yAxis].Enemy != null)
@@ -271,7 +271,7 @@ public class LaserBlock : MonoBehaviour
         }
 
         // A beam only lights when this side and the neighbour's facing side agree. Otherwise the
-        // neighbour's left side is switched off.
+        // neighbour's facing side is switched off.
         if (activeLeft && left != null)
         {
             left.laserRight.transform.localScale = new Vector3(1, 1, Vector3.Distance(transform.position, left.transform.position));
@@ -285,7 +285,7 @@ public class LaserBlock : MonoBehaviour
                 }
             } else if (altLeft != left.altRight || !left.activeRight)
             {
-                left.SetStateLeft(false);
+                left.SetStateRight(false);
             }
         }
 

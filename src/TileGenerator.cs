@@ -84,7 +84,7 @@ public class TileGenerator : MonoBehaviour
         }
 
         // Random.Range with int arguments excludes its upper bound.
-        Instantiate(ends[Random.Range(0, ends.Length - 1)], new Vector3(0, 0, GlobalValues.MainValues.levelLength), Quaternion.identity, this.transform);
+        Instantiate(ends[Random.Range(0, ends.Length)], new Vector3(0, 0, GlobalValues.MainValues.levelLength), Quaternion.identity, this.transform);
 
         // Must match the row range RunTiles spawns below, or UpdateTile would skip rows or spawn
         // them twice.
@@ -123,7 +123,7 @@ public class TileGenerator : MonoBehaviour
 
         creationStep = 29 + starterPos;
 
-        Instantiate(ends[Random.Range(0, ends.Length - 1)], new Vector3(0, 0, levelLength), Quaternion.identity, this.transform);
+        Instantiate(ends[Random.Range(0, ends.Length)], new Vector3(0, 0, levelLength), Quaternion.identity, this.transform);
 
         RunTiles();
     }
@@ -544,7 +544,7 @@ public class TileGenerator : MonoBehaviour
                     {
                         tileHold = Instantiate(tiles[0].tile[0],
                             pos,
-                            Quaternion.Euler(new Vector3(90, 0, 0)), this.transform);
+                            Quaternion.Euler(new Vector3(90, 0, 0)), sliderHold);
                     }
 
                     GenerateEnemy(i, z, tileHold);
@@ -617,7 +617,7 @@ public class TileGenerator : MonoBehaviour
                     {
                         tileHold = Instantiate(tiles[0].tile[0],
                             pos,
-                            Quaternion.Euler(new Vector3(90, 0, 0)), this.transform);
+                            Quaternion.Euler(new Vector3(90, 0, 0)), sliderHold);
                     }
 
                     GenerateEnemy(i, z, tileHold);
@@ -651,8 +651,9 @@ public class TileGenerator : MonoBehaviour
                         Vector3 newPos = new Vector3(-2 + 2, 0, z);
 
                         bool canMove = true;
-                        // Stays 2 when the run reaches lane 4, which puts the pivot at world x 0.
-                        float lengthHold = 2;
+                        // Stays the run's middle when the run reaches lane 4: lanes 2 to 4 give 3,
+                        // so the pivot sits at world x 1, and a whole row gives 2, world x 0.
+                        float lengthHold = Mathf.Lerp(x, 4, 0.5f);
 
                         // The non-short-circuit & still stops the loop, because canMove is tested
                         // at the start of each pass.
@@ -718,7 +719,7 @@ public class TileGenerator : MonoBehaviour
                     {
                         tileHold = Instantiate(tiles[0].tile[0],
                             pos,
-                            Quaternion.Euler(new Vector3(90, 0, 0)), this.transform);
+                            Quaternion.Euler(new Vector3(90, 0, 0)), parentHolder);
                     }
 
                     GenerateEnemy(x, z, tileHold);

@@ -288,6 +288,7 @@ public class Turret : MonoBehaviour
         yield return null;
 
         effector = new bool[11];
+        obstructed = false;
 
         int x = this.x + 1 + (inverse ? 1 : -1);
 

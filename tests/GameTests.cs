@@ -42,6 +42,7 @@ public class GameTests
             e.levelData[1, 26].Args = "3";
             Scene.Cell(e, 3, 28, 26);
             Scene.Cell(e, 2, 24, 1, 1);
+            for (int lane = 2; lane < 5; lane++) Scene.Cell(e, lane, 18, 7);
         });
         var slider = Scene.Get<Sliding>();
         var movers = Engine.Objects.Select(o => o.GetComponent<Move>()).Where(m => m != null).ToArray();
@@ -56,6 +57,8 @@ public class GameTests
         Assert.Equal(-3f, movers[1].anim.position.x);
         Assert.Equal(-1f, road.anim.localPosition.y);
         Assert.Equal(0f, extender.extension.localScale.z);
+        // A leaning run of lanes 2 to 4 leans around its middle lane.
+        Assert.Equal(1f, Scene.Get<Leaning>().transform.position.x);
 
         Scene.Type("ball 2 16");
         Assert.InRange(slider.transform.position.x, 0.1f, 1.9f);
@@ -97,9 +100,11 @@ public class GameTests
             Scene.Cell(e, 0, 20, 15, 110);
             Scene.Cell(e, 1, 20, 15, 66, "0_ta/0_ta/0_ta");
             Scene.Cell(e, 0, 21, 15, 67, "0_t");
+            Scene.Cell(e, 2, 10, 1, 65, "1_f");
         });
         byte[,,] grid = MainValues.gameEvents.col;
         var block = track.levelVisuals[2, 20].Enemy;
+        var gate = track.levelVisuals[1, 21].Enemy.GetComponent<DoorGate>();
         Scene.Type("wait 0.1");
         Assert.Equal(5, grid[0, 4, 20]);
         Assert.Equal(5, grid[0, 2, 21]);
@@ -114,6 +119,27 @@ public class GameTests
         Assert.Null(track.levelVisuals[2, 20].Enemy);
         Assert.Equal(0, grid[0, 2, 21]);
         Assert.Equal(5, grid[0, 5, 21]);
+        // The plate of group 1 passed on row 10 leaves this group 0 gate on.
+        Assert.Equal(5, grid[0, 4, 21]);
+        Assert.True(gate.LaserIndicator.activeSelf);
+    }
+
+    [Fact]
+    public void ObstructedTurretShowsItsBeamOnceItsGroupMovesClear()
+    {
+        var track = Play(e =>
+        {
+            Scene.Cell(e, 0, 20, 1, 1);
+            Scene.Cell(e, 1, 20, 15, 64, "nf_1_30");
+            Scene.Cell(e, 2, 20, 15, 109);
+            Scene.Cell(e, 2, 23, 1, 65, "1_t");
+        });
+        var turret = track.levelVisuals[2, 20].Enemy.GetComponent<Turret>();
+        Scene.Type("ball 2 15", "wait 0.5");
+        Assert.Equal(21f, turret.transform.position.z);
+        Scene.Type("ball 2 23");
+        Assert.True(turret.laser.gameObject.activeSelf);
+        Assert.Equal(6, MainValues.gameEvents.j[0, 3, 21]);
     }
 
     [Fact]
@@ -134,6 +160,18 @@ public class GameTests
         Assert.Equal("FragileActive", track.levelVisuals[2, 20].Tile.GetComponent<MeshRenderer>().sharedMaterial.name);
         Assert.Equal(0, MainValues.gameEvents.j[0, 4, 20]);
         Assert.Null(track.levelVisuals[2, 20].Enemy);
+    }
+
+    [Fact]
+    public void LaserBlockOnTheLastRowTakesItsCell()
+    {
+        Scene.Load(Scenes.Editor);
+        var editor = Scene.Get<Editor1>();
+        Scene.Ground(editor, 8180, 8191);
+        Scene.Cell(editor, 0, 8191, 1, 66, "0_ta/0_ta/0_ta");
+        MainValues.startPos = 8180;
+        Scene.Type("call Editor1.SaveLevel 1", "wait 0.1");
+        Assert.Equal(5, MainValues.gameEvents.col[0, 3, 8191]);
     }
 
     [Fact]
@@ -205,6 +243,9 @@ public class GameTests
             Scene.Cell(e, 4, 25, 1, 66, "1_fa/0_ta/0_ta");
             Scene.Cell(e, 2, 26, 1, 67, "1_f");
             Scene.Cell(e, 2, 28, 1, 67, "2_f");
+            Scene.Cell(e, 0, 15, 1, 66, "0_ta/0_ta/0_ta");
+            Scene.Cell(e, 2, 15, 1, 66, "0_ta/0_ta/0_ta");
+            Scene.Cell(e, 4, 15, 1, 66, "0_tb/0_ta/0_ta");
         });
         byte[,,] grid = MainValues.gameEvents.j;
         var turret = track.levelVisuals[1, 20].Enemy.GetComponent<Turret>();
@@ -216,6 +257,9 @@ public class GameTests
         Assert.False(turret.laser.gameObject.activeSelf);
         Assert.Equal(0, grid[0, 5, 25]);
         Assert.Equal(new byte[] { 5, 0, 5 }, new[] { grid[0, 4, 26], grid[0, 5, 26], grid[0, 6, 26] });
+        // Of three blocks in a row, the pair whose facing sides differ in look leaves the other pair's beam on.
+        Assert.Equal(new byte[] { 5, 6, 5, 0, 5 }, new[] { grid[0, 3, 15], grid[0, 4, 15], grid[0, 5, 15], grid[0, 6, 15], grid[0, 7, 15] });
+        Assert.True(track.levelVisuals[3, 15].Enemy.GetComponent<LaserBlock>().laserLeft.activeSelf);
 
         Scene.Type("ball 2 10");
         Assert.True(turret.laser.gameObject.activeSelf);
