@@ -149,7 +149,8 @@ public class Editor1 : MonoBehaviour
 
     public void SetStartPos(string value)
     {
-        MainValues.startPos = float.Parse(value);
+        // Text that is not a number, such as a cleared field, sets no start position (0).
+        float.TryParse(value, System.Globalization.NumberStyles.Float, MainValues.GetCI(), out MainValues.startPos);
     }
 
     public static ThemeCapsule[] AddTheme(ThemeCapsule[] themes, ThemeCapsule newTheme)
@@ -716,6 +717,7 @@ public class ThemeCapsule
             ThemeID = ThemeID,
             levelDesign = levelDesign,
             useFilter = useFilter,
+            borderlessMovers = borderlessMovers,
             filterColor = filterColor
         };
     }

@@ -108,11 +108,11 @@ public class FilterCapsule
             color.r.ToString(cultureInfo),
             color.g.ToString(cultureInfo),
             color.b.ToString(cultureInfo),
-            sGrayScaleIntensity / 100f,
+            (sGrayScaleIntensity / 100f).ToString(cultureInfo),
             color2.r.ToString(cultureInfo),
             color2.g.ToString(cultureInfo),
             color2.b.ToString(cultureInfo),
-            eGrayScaleIntensity / 100f
+            (eGrayScaleIntensity / 100f).ToString(cultureInfo)
         });
     }
 

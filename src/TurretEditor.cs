@@ -56,8 +56,8 @@ public class TurretEditor : MonoBehaviour
 
     public void SetGroup(string arg)
     {
-        // Negative groups become 0.
-        group = Mathf.Max(int.Parse(arg), 0);
+        // Negative groups become 0; text that is not a number keeps the group.
+        group = int.TryParse(arg, out int value) ? Mathf.Max(value, 0) : group;
         groupEditor.text = "" + group;
     }
 
@@ -71,7 +71,7 @@ public class TurretEditor : MonoBehaviour
     public void SaveData()
     {
         // Writes the same format LoadData parses, then unlocks the editor.
-        editor.levelData[x, y].enemyArgs = string.Format("{0}{1}_{2}_{3}", inverse ? "i" : "n", active ? "t" : "f", group, offSet);
+        editor.levelData[x, y].enemyArgs = string.Format("{0}{1}_{2}_{3}", inverse ? "i" : "n", active ? "t" : "f", group, offSet.ToString(GlobalValues.MainValues.GetCI()));
         editor.cantInteract = false;
         panel.SetActive(false);
     }

@@ -77,8 +77,11 @@ public class EditorTests
         Scene.Type("call EditorThemeSettings.Close", "click 2 8");
         Assert.Equal(2, editor.themes.Length);
         Assert.True(window.activeSelf);
+        // The themes left after a delete keep their settings, as a level file gave them.
+        editor.themes[0].borderlessMovers = true;
         Scene.Type("call EditorThemeSettings.Delete");
         Assert.Single(editor.themes);
+        Assert.True(editor.themes[0].borderlessMovers);
         Assert.Empty(Scene.Named("ThemeMarker"));
         Assert.False(editor.cantInteract);
 
@@ -106,7 +109,7 @@ public class EditorTests
         Scene.Type("call EditorFilterSettings.Close", "click 2 10");
         Assert.Single(editor.filters);
         Assert.Equal(new Color(0.4f, 1, 0.4f), Scene.Named("Negative").Single().GetComponent<UnityEngine.UI.Image>().color);
-        Scene.Type("call Editor1.SaveLevel 0");
+        Scene.TypeWithCommaDecimals("call Editor1.SaveLevel 0");
         Assert.EndsWith("1\n10\t20,0/1,0,0,0.5/0,0,1,1\t30,2/0.2/0.8\n", System.IO.File.ReadAllText(MainValues.levelPath));
         Scene.Type("call EditorFilterSettings.Delete");
         Assert.Empty(editor.filters);
@@ -138,8 +141,10 @@ public class EditorTests
         Scene.Type("click 2 3");
         Assert.True(panel.activeSelf && editor.cantInteract);
         Assert.Equal("5", Scene.Named("Range").Single().GetComponent<UnityEngine.UI.InputField>().text);
-        Scene.Type("call TurretEditor.SetGroup -4", "call TurretEditor.SetTriggerRange 45", "call TurretEditor.ToogleInverseState", "call TurretEditor.ToogleActiveState", "call TurretEditor.SaveData");
-        Assert.Equal("if_0_30", editor.levelData[2, 3].enemyArgs);
+        Scene.Type("call TurretEditor.SetGroup -4", "call TurretEditor.SetTriggerRange 45", "call TurretEditor.ToogleInverseState", "call TurretEditor.ToogleActiveState");
+        Assert.Equal("30", Scene.Named("Range").Single().GetComponent<UnityEngine.UI.InputField>().text);
+        Scene.TypeWithCommaDecimals("call TurretEditor.SetTriggerRange 12.5", "call TurretEditor.SaveData");
+        Assert.Equal("if_0_12.5", editor.levelData[2, 3].enemyArgs);
         Assert.False(panel.activeSelf || editor.cantInteract);
     }
 
@@ -168,7 +173,8 @@ public class EditorTests
 
         Scene.Type("call LevelSettingsManager.SetLevelSpeed \"3.2\"");
         Assert.Equal("6.000", editor.levelSettings[4]);
-        Scene.Type("call LevelSettingsManager.SetLevelSpeed 7.25");
+        // The level file holds the speed with a "." decimal point, whatever the culture.
+        Scene.TypeWithCommaDecimals("call LevelSettingsManager.SetLevelSpeed 7.25");
         Assert.Equal("7.250", editor.levelSettings[4]);
 
         Scene.Type("call LevelSettingsManager.LoadGame");

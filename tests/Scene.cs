@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using GlobalValues;
@@ -43,6 +44,21 @@ static class Scene
             Console.SetOut(console);
         }
         return output.ToString();
+    }
+
+    /// <summary>Types the lines under a culture that writes decimals with a comma.</summary>
+    public static string TypeWithCommaDecimals(params string[] lines)
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            return Type(lines);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     public static T Get<T>() where T : Component => Engine.Find<T>();
