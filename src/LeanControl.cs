@@ -47,6 +47,8 @@ public class LeanControl : MonoBehaviour
         // Overrides are applied after randomising, so they win for their indexes.
         RandomizePose();
         ApplyOverrides();
+        // The first play starts from startTimeStep, as a reset does.
+        timeStep = startTimeStep;
     }
 
     void ApplyOverrides()
@@ -95,7 +97,8 @@ public class LeanControl : MonoBehaviour
             // frame.
             for (int i = 0; i < objs.Length; i++)
             {
-                randomStartPos[i] = objs[i].localPosition;
+                // The start offset is added to startPoint, so it is kept relative to it.
+                randomStartPos[i] = objs[i].localPosition - startPoint;
                 // Divided by 180 because UpdateAnim multiplies by 180, so randomRotationRange is
                 // in units of 180 degrees.
                 randomStartRot[i] = objs[i].localEulerAngles / 180;

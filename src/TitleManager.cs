@@ -49,6 +49,8 @@ public class TitleManager : MonoBehaviour
         {
             strength = final + fallOff.Evaluate(timer);
             titleMaterial.SetColor("_Color", fade.Evaluate(timer));
+            // The splash ends once the end of the curve and the gradient is shown.
+            if (timer >= 1f) yield break;
             // The clamp keeps timer inside the 0..1 range of the curve and the gradient.
             timer = Mathf.Min(1f, timer + Time.deltaTime * speed);
             yield return null;
