@@ -30,15 +30,15 @@ public class DoorGate : MonoBehaviour
     private void SetState(bool state)
     {
         // Column x+3 gets 5 when on and 0 when off.
-        GlobalValues.MainValues.gameEvents.j[0, x + 3, z] = state ? (byte)5 : (byte)0;
+        GlobalValues.MainValues.gameEvents.col[0, x + 3, z] = state ? (byte)5 : (byte)0;
         LaserIndicator.SetActive(state);
     }
 
     public void DynamicUpdate(bool falling, int x, int z)
     {
         // Clears the x+2 and x+4 cells at the old position before shifting by the offset.
-        GlobalValues.MainValues.gameEvents.j[0, this.x + 2, this.z] = 0;
-        GlobalValues.MainValues.gameEvents.j[0, this.x + 4, this.z] = 0;
+        GlobalValues.MainValues.gameEvents.col[0, this.x + 2, this.z] = 0;
+        GlobalValues.MainValues.gameEvents.col[0, this.x + 4, this.z] = 0;
         SetState(false);
         this.x += x;
         this.z += z;
@@ -51,8 +51,8 @@ public class DoorGate : MonoBehaviour
         // The cells are rewritten one frame later.
         yield return null;
 
-        GlobalValues.MainValues.gameEvents.j[0, this.x + 2, this.z] = 5;
-        GlobalValues.MainValues.gameEvents.j[0, this.x + 4, this.z] = 5;
+        GlobalValues.MainValues.gameEvents.col[0, this.x + 2, this.z] = 5;
+        GlobalValues.MainValues.gameEvents.col[0, this.x + 4, this.z] = 5;
 
         SetState(active);
 

@@ -2,8 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The game scene's hazard grid and the references the track's scripts read. The grid is indexed
-/// [0, lane + 3, row]: 5 for a blocking cell, 6 under a beam, 0 for clear. Turret and DoorGate
-/// call it j and LaserBlock col; both names give the same array.
+/// [0, lane + 3, row]: 5 for a blocking cell, 6 under a beam, 0 for clear.
 /// </summary>
 public class GameEvents : MonoBehaviour
 {
@@ -11,8 +10,7 @@ public class GameEvents : MonoBehaviour
     public Transform levelProgress;
     public AnimationCurve[] curves;
 
-    public byte[,,] j = new byte[1, 11, 8192];
-    public byte[,,] col => j;
+    public byte[,,] col = new byte[1, 11, 8192];
 
     // Awake runs before any Start, so every Start finds these in place.
     void Awake()

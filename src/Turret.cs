@@ -5,8 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// Laser turret driven by pressure plates of one group. A turret facing an opposite-facing turret
-/// links to it as front. The far end of the pair shows the beam, and cells in row 0 of gameEvents.j
-/// are set while the beam is on.
+/// links to it as front. The far end of the pair shows the beam, and cells in row 0 of
+/// gameEvents.col are set while the beam is on.
 /// </summary>
 public class Turret : MonoBehaviour
 {
@@ -30,7 +30,7 @@ public class Turret : MonoBehaviour
     public bool inverse;
 
     /// <summary>
-    /// One flag per cell the beam covers. The index matches gameEvents.j, which is levelVisuals'
+    /// One flag per cell the beam covers. The index matches gameEvents.col, which is levelVisuals'
     /// first index plus 2.
     /// </summary>
     private bool[] effector = new bool[11];
@@ -64,7 +64,7 @@ public class Turret : MonoBehaviour
     
     /// <summary>
     /// Waits until ball z + offSet reaches the turret, then runs the head easing for 1.2 s. After
-    /// 0.08 s the turret turns ready, applies its state and sets its own cell in j to 5.
+    /// 0.08 s the turret turns ready, applies its state and sets its own cell in col to 5.
     /// </summary>
     private IEnumerator EnableAnim()
     {
@@ -80,7 +80,7 @@ public class Turret : MonoBehaviour
             {
                 ready = true;
                 SetState(active, false);
-                gameEvents.j[0, x + 3, z] = 5;
+                gameEvents.col[0, x + 3, z] = 5;
             }
 
             timer += Time.deltaTime;
@@ -99,7 +99,7 @@ public class Turret : MonoBehaviour
     /// </summary>
     public IEnumerator DynamicUpdate(bool falling, int x, int z)
     {
-        gameEvents.j[0, this.x + 3, this.z] = 0;
+        gameEvents.col[0, this.x + 3, this.z] = 0;
         SetState(false, false, true);
         this.x += x;
         this.z += z;
@@ -169,7 +169,7 @@ public class Turret : MonoBehaviour
         yield return null;
 
         // Marks its own cell again at the new coordinates.
-        gameEvents.j[0, this.x + 3, this.z] = 5;
+        gameEvents.col[0, this.x + 3, this.z] = 5;
     }
 
     private IEnumerator DisableAnim()
@@ -230,7 +230,7 @@ public class Turret : MonoBehaviour
             for (byte i = 0; i < effector.Length; i++)
             {
                 if (effector[i])
-                gameEvents.j[0, i, z] = state ? (byte)6 : (byte)0;
+                gameEvents.col[0, i, z] = state ? (byte)6 : (byte)0;
             }
         }
 
@@ -258,7 +258,7 @@ public class Turret : MonoBehaviour
             {
                 // Flagged cells get 6 while the beam is on and 0 while it is off.
                 if (effector[i])
-                    gameEvents.j[0, i, z] = state ? (byte)6 : (byte)0;
+                    gameEvents.col[0, i, z] = state ? (byte)6 : (byte)0;
             }
 
             

@@ -139,7 +139,7 @@ public class GameTests
         Assert.Equal(21f, turret.transform.position.z);
         Scene.Type("ball 2 23");
         Assert.True(turret.laser.gameObject.activeSelf);
-        Assert.Equal(6, MainValues.gameEvents.j[0, 3, 21]);
+        Assert.Equal(6, MainValues.gameEvents.col[0, 3, 21]);
     }
 
     [Fact]
@@ -151,14 +151,14 @@ public class GameTests
             Scene.Cell(e, 1, 20, 9, 64, "nt_0_30");
         });
         Scene.Type("wait 0.2");
-        Assert.Equal(5, MainValues.gameEvents.j[0, 4, 20]);
+        Assert.Equal(5, MainValues.gameEvents.col[0, 4, 20]);
         var turret = track.levelVisuals[2, 20].Enemy;
         Assert.NotNull(turret);
 
         Scene.Type("ball 2 20", "wait 0.5");
         Assert.True(turret.transform.position.y < -0.5f);
         Assert.Equal("FragileActive", track.levelVisuals[2, 20].Tile.GetComponent<MeshRenderer>().sharedMaterial.name);
-        Assert.Equal(0, MainValues.gameEvents.j[0, 4, 20]);
+        Assert.Equal(0, MainValues.gameEvents.col[0, 4, 20]);
         Assert.Null(track.levelVisuals[2, 20].Enemy);
     }
 
@@ -247,7 +247,7 @@ public class GameTests
             Scene.Cell(e, 2, 15, 1, 66, "0_ta/0_ta/0_ta");
             Scene.Cell(e, 4, 15, 1, 66, "0_tb/0_ta/0_ta");
         });
-        byte[,,] grid = MainValues.gameEvents.j;
+        byte[,,] grid = MainValues.gameEvents.col;
         var turret = track.levelVisuals[1, 20].Enemy.GetComponent<Turret>();
         var gate = track.levelVisuals[3, 26].Enemy.GetComponent<DoorGate>();
         var other = track.levelVisuals[3, 28].Enemy.GetComponent<DoorGate>();
