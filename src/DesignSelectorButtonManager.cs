@@ -32,11 +32,11 @@ public class DesignSelectorButtonManager : MonoBehaviour
     }
 
 
-    public void SetInfo(short design , byte style, int themeID, string name)
+    public void SetInfo(short design , byte style, int themeCapsule, string name)
     {
         this.design = design;
         this.style = style;
-        themeCapsule = themeID;
+        this.themeCapsule = themeCapsule;
         optionName.text = name;
     }
 }

@@ -48,7 +48,7 @@ public class Editor1 : MonoBehaviour
     {
         "RSR380-1b",
         "",
-        $"<color=#00FF00>Editor Tester</color>",
+        "<color=#00FF00>Editor Tester</color>",
         "null",
         "7",
         "36",
@@ -371,10 +371,10 @@ public class Editor1 : MonoBehaviour
                 return;
             }
         }
-        ThemeCapsule s2 = new ThemeCapsule();
-        s2.Tile = y;
-        s2.indicator = Instantiate(themeIndicator, new Vector3(2, 0.05f, y), Quaternion.Euler(90, 0, 0), transform);
-        themes = AddTheme(themes, s2);
+        ThemeCapsule theme = new ThemeCapsule();
+        theme.Tile = y;
+        theme.indicator = Instantiate(themeIndicator, new Vector3(2, 0.05f, y), Quaternion.Euler(90, 0, 0), transform);
+        themes = AddTheme(themes, theme);
         // Input is blocked until the theme editor hands control back.
         cantInteract = true;
         themeEditor.EditTheme(y);
@@ -396,12 +396,12 @@ public class Editor1 : MonoBehaviour
                 return;
             }
         }
-        FilterCapsule s2 = new FilterCapsule();
-        s2.Tile = y;
+        FilterCapsule filter = new FilterCapsule();
+        filter.Tile = y;
         // This indicator sits slightly higher than theme indicators, so both stay visible on the
         // same row.
-        s2.indicator = Instantiate(filterIndicator, new Vector3(2, 0.075f, y), Quaternion.Euler(90, 0, 0), transform);
-        filters = Methods.Append(filters, s2);
+        filter.indicator = Instantiate(filterIndicator, new Vector3(2, 0.075f, y), Quaternion.Euler(90, 0, 0), transform);
+        filters = Methods.Append(filters, filter);
         cantInteract = true;
         filterEditor.EditFilter(y);
         return;
@@ -703,8 +703,7 @@ public class ThemeCapsule
         }
         foreach (LevelDesign a in levelDesign)
         {
-            short b = a.type;
-            GlobalValues.MainValues.levelStyle[b] = a.style;
+            GlobalValues.MainValues.levelStyle[a.type] = a.style;
         }
     }
 

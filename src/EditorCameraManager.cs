@@ -8,7 +8,7 @@ public class EditorCameraManager : MonoBehaviour
     public ThemeManager tm;
     public Button Up;
     public float speed = 5f;
-    int t;
+    int shownTheme;
 
     // Start is called before the first frame update
     void Start()
@@ -28,34 +28,33 @@ public class EditorCameraManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        Vector3 v3 = transform.position;
+        Vector3 pos = transform.position;
         // Depth moves with the vertical axis, scaled by speed times 10, and is clamped to the
         // range 0 to 8181.
-        v3.z = Mathf.Clamp(v3.z + Input.GetAxis("Vertical") * Time.deltaTime * speed * 10f, 0, 8181);
-        int g;
-        int n;
-        // If no theme marker lies behind the camera, ThemeID 1 is used. Because m starts at -2,
-        // markers at tile -1 or later can match.
-        g = 1; n = 0;
-        int m = -2;
-        while (n < editor.themes.Length)
+        pos.z = Mathf.Clamp(pos.z + Input.GetAxis("Vertical") * Time.deltaTime * speed * 10f, 0, 8181);
+        // If no theme marker lies behind the camera, ThemeID 1 is used. Because markerTile starts
+        // at -2, markers at tile -1 or later can match.
+        int themeID = 1;
+        int i = 0;
+        int markerTile = -2;
+        while (i < editor.themes.Length)
         {
             // Picks the marker with the largest Tile below the camera depth plus 0.5, so a marker
             // at tile 10 takes effect from depth 9.5.
-            if (editor.themes[n].Tile < v3.z + 0.5f && editor.themes[n].Tile > m)
+            if (editor.themes[i].Tile < pos.z + 0.5f && editor.themes[i].Tile > markerTile)
             {
-                m = editor.themes[n].Tile;
-                g = editor.themes[n].ThemeID;
+                markerTile = editor.themes[i].Tile;
+                themeID = editor.themes[i].ThemeID;
             }
-            n++;
+            i++;
         }
-        transform.position = v3;
-        // The theme is switched only when the chosen ID changes. t starts at 0, matching the theme
-        // set in Start.
-        if (t != g)
+        transform.position = pos;
+        // The theme is switched only when the chosen ID changes. shownTheme starts at 0, matching
+        // the theme set in Start.
+        if (shownTheme != themeID)
         {
-            tm.ChangeTheme(g, false);
-            t = g;
+            tm.ChangeTheme(themeID, false);
+            shownTheme = themeID;
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -69,9 +68,7 @@ public class FilterCapsule
     {
         // The Set methods only turn a use flag on. Nothing in this class turns one off.
         useGrayScale = true;
-        float num = 0f;
-        float num2 = 0f;
-        float num3 = 0f;
+        float hue, saturation, brightness;
         // End positions are stored relative to Tile, and the Get methods add Tile back. For
         // example, Tile 40 and end 48 store 8 and write 48.
         endGrayScale = end - Tile;
@@ -79,14 +76,14 @@ public class FilterCapsule
         // Only hue, saturation and alpha are kept, and the brightness value is dropped. Hue
         // becomes degrees and saturation and alpha become percents, so a hue of 0.5 is stored as
         // 180.
-        Color.RGBToHSV(startValue, out num, out num2, out num3);
-        sGrayScaleColor = Mathf.RoundToInt(num * 360);
-        sGrayScaleSaturation = Mathf.RoundToInt(num2 * 100);
+        Color.RGBToHSV(startValue, out hue, out saturation, out brightness);
+        sGrayScaleColor = Mathf.RoundToInt(hue * 360);
+        sGrayScaleSaturation = Mathf.RoundToInt(saturation * 100);
         sGrayScaleIntensity = Mathf.RoundToInt(startValue.a * 100);
 
-        Color.RGBToHSV(endValue, out num, out num2, out num3);
-        eGrayScaleColor = Mathf.RoundToInt(num * 360);
-        eGrayScaleSaturation = Mathf.RoundToInt(num2 * 100);
+        Color.RGBToHSV(endValue, out hue, out saturation, out brightness);
+        eGrayScaleColor = Mathf.RoundToInt(hue * 360);
+        eGrayScaleSaturation = Mathf.RoundToInt(saturation * 100);
         eGrayScaleIntensity = Mathf.RoundToInt(endValue.a * 100);
     }
 
@@ -98,22 +95,20 @@ public class FilterCapsule
         cultureInfo.NumberFormat.NumberDecimalSeparator = ".";
         // Colours are rebuilt at full brightness, so a dark start colour comes back with its hue
         // and saturation but brightness 1.
-        Color color = Color.HSVToRGB(sGrayScaleColor / 360f, sGrayScaleSaturation / 100f, 1f);
-        Color color2 = Color.HSVToRGB(eGrayScaleColor / 360f, eGrayScaleSaturation / 100f, 1f);
+        Color startColor = Color.HSVToRGB(sGrayScaleColor / 360f, sGrayScaleSaturation / 100f, 1f);
+        Color endColor = Color.HSVToRGB(eGrayScaleColor / 360f, eGrayScaleSaturation / 100f, 1f);
         // The layout is "end,effectId/start values/end values". Gray scale is effect 0, chromatic
         // aberration 1, negative 2, glitch 3, scan lines 4 and hue shift 5.
-        return string.Format("{0},0/{1},{2},{3},{4}/{5},{6},{7},{8}", new object[]
-        {
+        return string.Format("{0},0/{1},{2},{3},{4}/{5},{6},{7},{8}",
             endGrayScale + Tile,
-            color.r.ToString(cultureInfo),
-            color.g.ToString(cultureInfo),
-            color.b.ToString(cultureInfo),
+            startColor.r.ToString(cultureInfo),
+            startColor.g.ToString(cultureInfo),
+            startColor.b.ToString(cultureInfo),
             (sGrayScaleIntensity / 100f).ToString(cultureInfo),
-            color2.r.ToString(cultureInfo),
-            color2.g.ToString(cultureInfo),
-            color2.b.ToString(cultureInfo),
-            (eGrayScaleIntensity / 100f).ToString(cultureInfo)
-        });
+            endColor.r.ToString(cultureInfo),
+            endColor.g.ToString(cultureInfo),
+            endColor.b.ToString(cultureInfo),
+            (eGrayScaleIntensity / 100f).ToString(cultureInfo));
     }
 
     public void SetChromaticAberration(float end, Vector2 startValue, Vector2 endValue)
@@ -131,14 +126,12 @@ public class FilterCapsule
     {
         CultureInfo cultureInfo = (CultureInfo)CultureInfo.CurrentCulture.Clone();
         cultureInfo.NumberFormat.NumberDecimalSeparator = ".";
-        return string.Format("{0},1/{1},{2}/{3},{4}", new object[]
-        {
+        return string.Format("{0},1/{1},{2}/{3},{4}",
             endChromatic + Tile,
             (sChromaticAberrationXOffset / 10000f).ToString(cultureInfo),
             (sChromaticAberrationYOffset / 10000f).ToString(cultureInfo),
             (eChromaticAberrationXOffset / 10000f).ToString(cultureInfo),
-            (eChromaticAberrationYOffset / 10000f).ToString(cultureInfo)
-        });
+            (eChromaticAberrationYOffset / 10000f).ToString(cultureInfo));
     }
 
     public void SetNegative(float end, float startValue, float endValue)

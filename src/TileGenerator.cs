@@ -162,7 +162,7 @@ public class TileGenerator : MonoBehaviour
     void RunTiles()
     {
         
-        for (int i = (starterPos) + 0; i <= (starterPos) + 29; i++)
+        for (int i = starterPos; i <= starterPos + 29; i++)
         {
             for (int j = 0; j < 5; j++)
             {
@@ -624,9 +624,9 @@ public class TileGenerator : MonoBehaviour
                 }
             }
             var sliderScript = sliderHold.gameObject.AddComponent<Sliding>();
-            // Equals 4 - longestWide. With longestWide 2 that is 2 steps.
-            sliderScript.steps = byte.Parse(((longestWide - 4) * -1).ToString());
-            sliderScript.r = true;
+            // With longestWide 2 that is 2 steps.
+            sliderScript.steps = (byte)(4 - longestWide);
+            sliderScript.fromRight = true;
         }
         else if (id == 3 || id == 4)
         {
@@ -648,8 +648,6 @@ public class TileGenerator : MonoBehaviour
                     // each run creates a pivot. Later lanes in the run reuse parentHolder.
                     if (pieceBools[x])
                     {
-                        Vector3 newPos = new Vector3(-2 + 2, 0, z);
-
                         bool canMove = true;
                         // Stays the run's middle when the run reaches lane 4: lanes 2 to 4 give 3,
                         // so the pivot sits at world x 1, and a whole row gives 2, world x 0.
@@ -673,7 +671,7 @@ public class TileGenerator : MonoBehaviour
                             }
                         }
 
-                        newPos = new Vector3(-2 + lengthHold, 0, z);
+                        Vector3 newPos = new Vector3(-2 + lengthHold, 0, z);
                         parentHolder = Instantiate(reference.transform, newPos, Quaternion.identity, this.transform);
                         parentHolder.gameObject.AddComponent<Leaning>().angle = side;
                     }

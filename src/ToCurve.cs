@@ -9,10 +9,10 @@ public class ToCurve : MonoBehaviour
     /// </summary>
     public static float TorCurve(float x, float a = 0f, float b = 0.5f, float c = 0f)
     {
-        float pinch(float @as)
+        float pinch(float value)
         {
-            if (@as < 0.5f) return -@as * @as;
-            return @as * @as;
+            if (value < 0.5f) return -value * value;
+            return value * value;
         }
 
         c = pinch(c);

@@ -167,7 +167,7 @@ public class UIController : MonoBehaviour
         }
         
         // Only exactly 100 plays the win clip, so 99.9 plays the lose clip.
-        executionType = byte.Parse((percent == 100f ? 2 : 3).ToString());
+        executionType = (byte)(percent == 100f ? 2 : 3);
         
         crown3.SetActive(crowns >= 3);
 

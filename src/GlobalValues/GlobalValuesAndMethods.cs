@@ -82,15 +82,15 @@ namespace GlobalValues
         /// </summary>
         public static string NextAvaliableFile()
         {
-            var b = false;
+            var found = false;
             string path = "null";
             var i = 0;
-            while(!b)
+            while(!found)
             {
                 string attempt = Application.persistentDataPath + string.Format("/Levels/level{0}", System.IO.Directory.GetFiles(Application.persistentDataPath + "/Levels").Length + i);
                 if(!SimpleFileBrowser.FileBrowserHelpers.FileExists(attempt))
                 {
-                    b = true;
+                    found = true;
                     path = attempt;
                 }
                 i++;
